@@ -53,10 +53,15 @@ namespace Torrimex.Navsuite.SharedUI
                 166,
                 167
             });
-            _PenSet.CreatePens();
+            CreatePens();
+        }
 
-            // Width and dash are set after CreatePens. A later SetPalette call rebuilds the pens,
-            // and these settings may need to be applied again afterwards.
+        /// <summary>
+        /// Width and dash are set after CreatePens, so SetPalette rebuilds the pens through here too.
+        /// </summary>
+        private void CreatePens()
+        {
+            _PenSet.CreatePens();
             Pen p = _PenSet[(int)TrackColorEnum.Rubberband];
             p.Width = 2;
             p.DashStyle = DashStyle.DashDot;
@@ -100,7 +105,7 @@ namespace Torrimex.Navsuite.SharedUI
         /// </summary>
         public void SetPalette()
         {
-            _PenSet.CreatePens();
+            CreatePens();
             _BrushSet.CreateBrushes();
         }
 
